@@ -37,9 +37,7 @@ public class BuffCutDown:MonoBehaviour
         MyType = buffType;
         switch (buffType)
         {
-            // default(BuffType) is LengthUP, the first member, yet this branch loads the "God"
-            // icon; BuffType.God falls to the empty default.
-            case default(BuffType):
+            case BuffType.God:
                 IconImage.sprite = MonoSingleton_OnlyGM<ResourceManager>.instance.GetBuffCutDownIcon("God");
                 break;
             case BuffType.Magnet:

@@ -76,7 +76,7 @@ public class CharacterBuff : MonoBehaviour {
         {
             _CharacterStatus.CollectLenght (20, false);
             if (showTips) {
-                _CharacterStatus.CreateBuffTips (BuffType.LengthUp);
+                _CharacterStatus.CreateBuffTips (BuffType.LengthUP);
             }
         } else if (ran == 2) //磁力
         {
@@ -183,7 +183,7 @@ public class CharacterBuff : MonoBehaviour {
             case BuffType.God:
                 MyGodCutDownIcon = null;
                 break;
-            case BuffType.LengthUp:
+            case BuffType.LengthUP:
                 break;
             case BuffType.Magnet:
                 MyMagnetCutDownIcon = null;

@@ -23,8 +23,7 @@ public class DrawPathManager : MonoBehaviour {
         for (int xx = x-width; xx < x+width; xx++)
         {
             for (int zz = z-width; zz < z+width; zz++) {
-                // The upper checks let width and height through, one past the last pixel.
-                if (xx >= 0 && xx <= myTexture.width && zz >= 0 && zz <= myTexture.height)
+                if (xx >= 0 && xx < myTexture.width && zz >= 0 && zz < myTexture.height)
                     myTexture.SetPixel(xx, zz, color);
             }
          }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 public class GameInfoManager : MonoBehaviour

@@ -2,10 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using TapTapTool;
 using System.Collections;
 using System.Linq;
-using Common;
 
 public enum GAMEMODE//游戏模式
 { 

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Util;
 using Newtonsoft.Json;
-using JuLiang;
 using Newtonsoft.Json;
 
 /// <summary>

@@ -26,9 +26,9 @@ public class PlayerInit : MonoBehaviour
         //爆炸状态，可重生1次
         chStatus.ShowBoom(true);
 
-        // Normal mode offers rebirth once. After it has been used, the result shows. Other modes
+        // Three-minute mode offers rebirth once. After it has been used, the result shows. Other modes
         // rebirth automatically after 3 s.
-        if ((GAMEMODE)(MonoSingleton_OnlyGM<Global>.instance.GameModel) == GAMEMODE.Normal)
+        if ((GAMEMODE)(MonoSingleton_OnlyGM<Global>.instance.GameModel) == GAMEMODE.ThreeMinutes)
         {
 
             if (!(bool)(MonoSingleton_OnlyGM<Global>.instance.UseReBirth))

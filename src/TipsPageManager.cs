@@ -215,8 +215,7 @@ public class TipsPageManager : MonoBehaviour {
             //奖励
             GlobaldataManager.Instance.AddCoin (prizeNum);
             MyGameManager.Instance.gMgr.SetCoinText ();
-            // The auto-pay timer is not cancelled here; after a doubled payout it can still fire
-            // and run _AutoGetPrize.
+            Scheduler.Instance.Unschedule (_AutoGetPrize);
             MyGameManager.Instance.gMgr.BgModel.GetComponent<PlatformManager> ().carPoolList[_curLevel].Despawn (_car, true);
             gameObject.SetActive (false);
         }, false);

@@ -1,0 +1,2 @@
+// Distance the car moved.
+public delegate void DisTanceChange(float distance);

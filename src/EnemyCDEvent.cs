@@ -1,0 +1,2 @@
+// An opponent was created or collected.
+public delegate void EnemyCDEvent();
