@@ -18,8 +18,11 @@ public static class Commands
     private static Vector2? _steer;
     private static CharacterInputController _input;
 
+    // The scene builders; also lets go of the joystick.
     public static void Register()
     {
+        _steer = null;
+        _input = null;
         StandInPlayer.RegisterScene("Main", Build.Scene(MainScene.Build));
         StandInPlayer.RegisterScene("Game", Build.Scene(GameScene.Build));
         StandInPlayer.RegisterScene("GameFirst", Build.Scene(FirstGameScene.Build));
@@ -28,7 +31,6 @@ public static class Commands
     public static void Start()
     {
         Register();
-        _steer = null;
         SceneManager.LoadScene("Main");
         StandInPlayer.Frame();
         JuLiangUN.StandInNativeStart();
@@ -177,12 +179,14 @@ public static class Commands
                     line = (img.sprite != null ? "(" + img.sprite.name + ")" : "(image)") + (img.fillAmount < 1 ? " fill " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : "");
                 else if (g is RawImage raw) line = raw.texture != null ? "(" + raw.texture.name + ")" : "(raw image)";
             }
+            var input = go.GetComponent<InputField>();
+            if (input != null) line = "\"" + input.text + "\" [input]";
             var b = go.GetComponent<Button>();
             if (b != null) line = (line ?? "") + (b.enabled ? " [button]" : " [button, off]");
             if (line != null) sb.Append('\n').Append(PathOf(go.transform)).Append(' ').Append(line.TrimStart());
         }
         var sounds = new List<string>();
-        foreach (var s in StandInPlayer.Playing()) sounds.Add((s.clip != null ? s.clip.name : "?") + (s.loop ? " (loop)" : ""));
+        foreach (var s in StandInPlayer.Playing()) sounds.Add((s.clip != null ? s.clip.name : "a one-shot") + (s.loop ? " (loop)" : ""));
         sb.Append("\nsounds: ").Append(sounds.Count > 0 ? string.Join(", ", sounds) : "none");
         return sb.ToString();
     }
@@ -192,7 +196,8 @@ public static class Commands
         var sb = new StringBuilder();
         foreach (var go in StandInPlayer.AllObjects())
             if (go.activeInHierarchy && go.name.Contains(name))
-                sb.Append(PathOf(go.transform)).Append(' ').Append(Vec(go.transform.position)).Append('\n');
+                sb.Append(PathOf(go.transform)).Append(' ').Append(Vec(go.transform.position))
+                    .Append(" angles ").Append(Vec(go.transform.eulerAngles)).Append('\n');
         return sb.Length > 0 ? sb.ToString().TrimEnd() : "nothing active named like " + name;
     }
 

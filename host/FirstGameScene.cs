@@ -12,6 +12,8 @@ public static class FirstGameScene
     public static void Build()
     {
         var global = GameScene.Arena(true);
+        // The tutorial's own tips say what to do, in place of the match's start tip.
+        global.CanvasTrans.GetComponent<UIManager>().GameInfo.tips.SetActive(false);
         Child<LoadFirstGame>(null, "LoadFirstGame");
 
         var guid = Child<FirstGameGuid>(null, "FirstGameGuid");

@@ -15,7 +15,7 @@ public class UIManager : MonoSingleton_OnlyGM<UIManager>
     public Button GiveUpBtn;
     public Text TimeExCutDown;          // the rebirth countdown number
 
-    // Pooled under Global.CanvasTrans.
+    // Pooled under GameInfo, the match HUD, so they hide with it at the result.
     public GameObject NameLabel;        // car name
     public GameObject EnemyPoint;       // marker of an off-screen opponent
     public GameObject TipsLabel;        // floating "+n米"
@@ -139,13 +139,13 @@ public class UIManager : MonoSingleton_OnlyGM<UIManager>
     }
 
     /// <summary>
-    /// A pooled UI object under the canvas at the world point's screen position in canvas units
+    /// A pooled UI object under GameInfo at the world point's screen position in canvas units
     /// (screen point times Global.ScreenScalex/y, as BuffCutDown places itself).
     /// </summary>
     GameObject CreateUI(string key, GameObject prefab, Vector3 worldPos)
     {
         GameObject go = GameObjectPool.instance.CreateObject(key, prefab, Vector3.zero, Quaternion.identity);
-        go.transform.SetParent(Global.instance.CanvasTrans, false);
+        go.transform.SetParent(GameInfo.transform, false);
         Vector3 p = Camera.main.WorldToScreenPoint(worldPos);
         p.x *= Global.instance.ScreenScalex;
         p.y *= Global.instance.ScreenScaley;

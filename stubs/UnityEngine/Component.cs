@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -49,10 +48,12 @@ namespace UnityEngine
             if (want == m_Live) return;
             m_Live = want;
             if (mb != null) mb.Call(want ? "OnEnable" : "OnDisable", null);
-            if (!want) Stopped();
+            if (want) Began(); else Stopped();
         }
 
-        // Engine components drop their running state here (animator parameters, sound, coroutines).
+        // Engine components start (animator default state) or drop (animator parameters, sound,
+        // coroutines) their running state here.
+        internal virtual void Began() { }
         internal virtual void Stopped() { }
     }
 

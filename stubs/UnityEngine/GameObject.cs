@@ -18,10 +18,6 @@ namespace UnityEngine
             Attach(new Transform());
             StandInPlayer.s_Objects.Add(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         public Transform transform { get { return (Transform)m_Components[0]; } }
         public GameObject gameObject { get { return this; } }
@@ -63,7 +59,7 @@ namespace UnityEngine
                 return ((Transform)Activator.CreateInstance(type, true)).Replace(transform);
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (Array.Find(m_Components.ToArray(), x => r.m_Type0.IsInstanceOfType(x)) == null) AddComponent(r.m_Type0);
             var c = Attach((Component)Activator.CreateInstance(type, true));
             if (c is Behaviour b) b.Refresh();
             else if (c is Collider col) col.MarkFresh();
@@ -82,12 +78,6 @@ namespace UnityEngine
         {
             foreach (var c in m_Components) if (c is T t && !c.destroyed) return t;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
         }
 
         public T[] GetComponents<T>()

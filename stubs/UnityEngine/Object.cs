@@ -51,15 +51,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (var go in StandInPlayer.s_Objects)
-                if (go.activeInHierarchy)
-                    foreach (var c in go.m_Components) if (c is T t && !c.destroyed) list.Add(t);
-            return list.ToArray();
-        }
-
         // ---- cloning ----
 
         static T Clone<T>(T original, Transform parent, bool worldStays, Vector3? pos, Quaternion rot) where T : Object
@@ -176,7 +167,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
-    // Adds the named components first when this one is added.
+    // AddComponent adds the named component first when this one is added.
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

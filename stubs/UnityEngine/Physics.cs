@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's physics on a flat arena: sphere/box colliders (boxes turn about y only),
-// trigger enter messages, OverlapSphere and Raycast, over a uniform grid on x/z. No rigid-body motion.
+// trigger enter messages, OverlapSphere and Raycast, over a uniform grid on x/z per layer. No rigid-body motion.
 // As with Unity's autoSyncTransforms off, queries see colliders where the last physics step left
 // them; colliders turned on since then are seen where they are at the first query.
 using System;
@@ -10,33 +10,46 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
+        [SerializeField] Vector3 m_Center;
         public bool isTrigger;
-        public Vector3 center;
-        [NonSerialized] internal int m_Id = ++s_NextId, m_Stamp, m_Build = -1;
+        [NonSerialized] internal int m_Id = ++s_NextId, m_Stamp, m_Ver = -1, m_X0, m_X1, m_Z0, m_Z1, m_Layer;
+        [NonSerialized] internal bool m_InGrid, m_Big;
         [NonSerialized] internal Vector3 m_C;          // world centre (set by Sync)
         [NonSerialized] internal float m_MinX, m_MinZ, m_MaxX, m_MaxZ;
         static int s_NextId;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; if (value) MarkFresh(); } }
-        internal void MarkFresh() { m_Build = -1; StandInPlayer.s_Fresh.Add(this); }
+        public Vector3 center { get { return m_Center; } set { m_Center = value; m_Ver = -1; } }
+        internal void MarkFresh() { m_Ver = -1; StandInPlayer.s_Fresh.Add(this); }
         internal bool Live { get { return m_Enabled && !destroyed && gameObject.activeInHierarchy; } }
 
-        internal abstract void Sync();                                   // world shape from the transform
+        // The world shape from the transform, when it or the shape changed.
+        internal void Sync()
+        {
+            int v = transform.ChainVer();
+            if (v == m_Ver) return;
+            m_Ver = v;
+            var s = transform.lossyScale;
+            m_C = transform.TransformPoint(m_Center);
+            Shape(new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+        }
+
+        internal abstract void Shape(Vector3 scale);
         internal abstract bool Overlaps(Vector3 c, float r);             // with a sphere
-        internal abstract bool Ray(Vector3 o, Vector3 d, out float t);   // entry distance, not from inside
         internal abstract bool Overlaps(Collider other);                 // both synced
+        internal abstract bool Ray(Vector3 o, Vector3 d, out float t);   // entry distance, not from inside
     }
 
     public sealed class SphereCollider : Collider
     {
-        public float radius = 0.5f;
+        [SerializeField] float m_Radius = 0.5f;
         [NonSerialized] internal float m_R;
 
-        internal override void Sync()
+        public float radius { get { return m_Radius; } set { m_Radius = value; m_Ver = -1; } }
+
+        internal override void Shape(Vector3 s)
         {
-            var s = transform.lossyScale;
-            m_C = transform.TransformPoint(center);
-            m_R = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            m_R = m_Radius * Math.Max(s.x, Math.Max(s.y, s.z));
             m_MinX = m_C.x - m_R; m_MaxX = m_C.x + m_R; m_MinZ = m_C.z - m_R; m_MaxZ = m_C.z + m_R;
         }
 
@@ -54,15 +67,16 @@ namespace UnityEngine
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 size = Vector3.one;
+        [SerializeField] Vector3 m_Size = Vector3.one;
         [NonSerialized] internal Vector3 m_H;          // half extents, scaled
         [NonSerialized] internal float m_Ax, m_Az;     // the box's x axis on the ground; its z axis is (-m_Az, m_Ax)
 
-        internal override void Sync()
+        public Vector3 size { get { return m_Size; } set { m_Size = value; m_Ver = -1; } }
+
+        internal override void Shape(Vector3 s)
         {
-            var s = transform.lossyScale;
-            m_C = transform.TransformPoint(center);
-            m_H = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
+            m_H = Vector3.Scale(m_Size, s) * 0.5f;
+            m_H = new Vector3(Math.Abs(m_H.x), Math.Abs(m_H.y), Math.Abs(m_H.z));
             var ax = transform.rotation * Vector3.right;
             float n = (float)Math.Sqrt(ax.x * ax.x + ax.z * ax.z);
             if (n < 1e-5f) { m_Ax = 1; m_Az = 0; } else { m_Ax = ax.x / n; m_Az = ax.z / n; }
@@ -135,10 +149,11 @@ namespace UnityEngine
     {
         public const int AllLayers = -1;
         const float Cell = 4f;
-        static readonly Dictionary<long, List<Collider>> s_Grid = new Dictionary<long, List<Collider>>();
+        static readonly Dictionary<long, List<Collider>>[] s_Grid = new Dictionary<long, List<Collider>>[32];
         static readonly List<Collider> s_Big = new List<Collider>();
+        static readonly List<Collider> s_Listeners = new List<Collider>();
         static HashSet<long> s_Pairs = new HashSet<long>();
-        static int s_GridFrame = -1, s_Stamp, s_BuildId;
+        static int s_GridFrame = -1, s_Stamp;
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
@@ -163,59 +178,84 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        // Live colliders in the mask whose box on the ground meets the given one (shapes synced now).
+        // Live colliders in the mask whose box on the ground meets the given one.
         static List<Collider> Near(float minX, float minZ, float maxX, float maxZ, int mask)
         {
-            if (s_GridFrame != Time.frameCount) Build();
+            if (s_GridFrame != Time.frameCount) Update();
             var r = new List<Collider>();
             int stamp = ++s_Stamp;
-            Action<Collider> take = c =>
+            Action<Collider, bool> take = (c, sync) =>
             {
                 if (c.m_Stamp == stamp) return;
                 c.m_Stamp = stamp;
-                if ((mask & (1 << c.gameObject.layer)) == 0 || !c.Live) return;
-                if (c.m_Build != s_BuildId) { c.Sync(); c.m_Build = s_BuildId; }
-                if (c.m_MaxX >= minX && c.m_MinX <= maxX && c.m_MaxZ >= minZ && c.m_MinZ <= maxZ) r.Add(c);
+                if ((mask & (1 << c.gameObject.m_Layer)) == 0) return;
+                if (sync) c.Sync();
+                if (c.m_MaxX >= minX && c.m_MinX <= maxX && c.m_MaxZ >= minZ && c.m_MinZ <= maxZ && c.Live) r.Add(c);
             };
             int x0 = Cx(minX), x1 = Cx(maxX), z0 = Cx(minZ), z1 = Cx(maxZ);
+            foreach (var c in StandInPlayer.s_Fresh) take(c, true);
             List<Collider> cell;
-            for (int x = x0; x <= x1; x++)
-                for (int z = z0; z <= z1; z++)
-                    if (s_Grid.TryGetValue(Key(x, z), out cell)) foreach (var c in cell) take(c);
-            foreach (var c in s_Big) take(c);
-            foreach (var c in StandInPlayer.s_Fresh) take(c);
+            for (int l = 0; l < 32; l++)
+                if ((mask & (1 << l)) != 0 && s_Grid[l] != null)
+                    for (int x = x0; x <= x1; x++)
+                        for (int z = z0; z <= z1; z++)
+                            if (s_Grid[l].TryGetValue(Key(x, z), out cell)) foreach (var c in cell) take(c, false);
+            foreach (var c in s_Big) take(c, false);
             return r;
         }
 
         static int Cx(float v) { return (int)Math.Floor(v / Cell); }
         static long Key(int x, int z) { return ((long)x << 32) ^ (uint)z; }
 
-        // Puts every live collider in its cells (very large ones in one list); run each physics step.
-        static void Build()
+        // Brings the grid up to date: colliders that moved or changed shape go to their new cells
+        // (very large ones to one list), ones turned off leave it. Run each physics step.
+        static void Update()
         {
-            foreach (var l in s_Grid.Values) l.Clear();
-            s_Big.Clear();
             StandInPlayer.s_Fresh.Clear();
+            s_Listeners.Clear();
             s_GridFrame = Time.frameCount;
-            s_BuildId++;
             foreach (var c in StandInPlayer.s_Colliders)
             {
-                if (!c.Live) continue;
+                if (!c.Live) { Place(c, false); continue; }
+                if (Listens(c)) s_Listeners.Add(c);
+                int ver = c.m_Ver;
                 c.Sync();
-                c.m_Build = s_BuildId;
-                int x0 = Cx(c.m_MinX), x1 = Cx(c.m_MaxX), z0 = Cx(c.m_MinZ), z1 = Cx(c.m_MaxZ);
-                if ((long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64) { s_Big.Add(c); continue; }
-                for (int x = x0; x <= x1; x++)
-                    for (int z = z0; z <= z1; z++)
-                    {
-                        List<Collider> cell;
-                        if (!s_Grid.TryGetValue(Key(x, z), out cell)) s_Grid[Key(x, z)] = cell = new List<Collider>();
-                        cell.Add(c);
-                    }
+                if (!c.m_InGrid || ver != c.m_Ver || c.m_Layer != c.gameObject.m_Layer) Place(c, true);
             }
         }
 
-        internal static void Clear() { s_Grid.Clear(); s_Big.Clear(); s_Pairs.Clear(); s_GridFrame = -1; }
+        static void Place(Collider c, bool live)
+        {
+            int x0 = Cx(c.m_MinX), x1 = Cx(c.m_MaxX), z0 = Cx(c.m_MinZ), z1 = Cx(c.m_MaxZ), layer = c.gameObject.m_Layer;
+            bool big = (long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64;
+            if (c.m_InGrid && live && big == c.m_Big && layer == c.m_Layer && (big || x0 == c.m_X0 && x1 == c.m_X1 && z0 == c.m_Z0 && z1 == c.m_Z1)) return;
+            if (c.m_InGrid)
+            {
+                if (c.m_Big) s_Big.Remove(c);
+                else for (int x = c.m_X0; x <= c.m_X1; x++) for (int z = c.m_Z0; z <= c.m_Z1; z++) s_Grid[c.m_Layer][Key(x, z)].Remove(c);
+            }
+            c.m_InGrid = live;
+            if (!live) return;
+            c.m_Big = big; c.m_X0 = x0; c.m_X1 = x1; c.m_Z0 = z0; c.m_Z1 = z1; c.m_Layer = layer;
+            if (big) { s_Big.Add(c); return; }
+            var grid = s_Grid[layer] ?? (s_Grid[layer] = new Dictionary<long, List<Collider>>());
+            for (int x = x0; x <= x1; x++)
+                for (int z = z0; z <= z1; z++)
+                {
+                    List<Collider> cell;
+                    if (!grid.TryGetValue(Key(x, z), out cell)) grid[Key(x, z)] = cell = new List<Collider>();
+                    cell.Add(c);
+                }
+        }
+
+        // Drops a destroyed collider from the grid.
+        internal static void Remove(Collider c) { Place(c, false); }
+
+        internal static void Clear()
+        {
+            Array.Clear(s_Grid, 0, 32); s_Big.Clear(); s_Pairs.Clear(); s_Listeners.Clear(); s_GridFrame = -1;
+            foreach (var c in StandInPlayer.s_Colliders) { c.m_InGrid = false; c.m_Ver = -1; }
+        }
 
         static bool Listens(Collider c)
         {
@@ -228,19 +268,16 @@ namespace UnityEngine
         // Only colliders whose object has a script with OnTriggerEnter are tested against the rest.
         internal static void Step()
         {
-            Build();
+            Update();
             var now = new HashSet<long>();
             var enter = new List<Collider>();
-            foreach (var a in StandInPlayer.s_Colliders.ToArray())
-            {
-                if (!a.Live || !Listens(a)) continue;
+            foreach (var a in s_Listeners)
                 foreach (var b in Near(a.m_MinX, a.m_MinZ, a.m_MaxX, a.m_MaxZ, AllLayers))
                 {
                     if (b == a || !(a.isTrigger || b.isTrigger) || Related(a.transform, b.transform) || !a.Overlaps(b)) continue;
                     long key = a.m_Id < b.m_Id ? ((long)a.m_Id << 32) | (uint)b.m_Id : ((long)b.m_Id << 32) | (uint)a.m_Id;
                     if (now.Add(key) && !s_Pairs.Contains(key)) { enter.Add(a); enter.Add(b); }
                 }
-            }
             s_Pairs = now;
             for (int i = 0; i < enter.Count; i += 2)
             {

@@ -40,7 +40,8 @@ namespace UnityEngine
         public Vector2 size = Vector2.one;
     }
 
-    // Parameters and clip events (registered by the host with StandInPlayer.AddClipEvent); no real clips.
+    // Parameters and clip events (registered by the host with StandInPlayer.AddClipEvent; the key ""
+    // is the default state, entered each time the animator becomes active and enabled); no real clips.
     public sealed class Animator : Behaviour
     {
         [Serializable]
@@ -88,6 +89,7 @@ namespace UnityEngine
             }
         }
 
+        internal override void Began() { Fire(""); }
         internal override void Stopped() { m_Bools.Clear(); m_Pending.Clear(); }
     }
 
@@ -97,7 +99,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
         [NonSerialized] bool m_Playing;
         [NonSerialized] float m_Start, m_ShotEnd = -1f;
 

@@ -178,6 +178,7 @@ namespace UnityEngine
             if (b != null && b.m_Live) { b.m_Live = false; (b as MonoBehaviour)?.Call("OnDisable", null); b.Stopped(); }
             if (c is MonoBehaviour mb && mb.m_Awoken) mb.Call("OnDestroy", null);
             if (c is MonoBehaviour m) { m.StopAllCoroutines(); s_Invokes.RemoveAll(i => i.owner == m); }
+            if (c is Collider col) Physics.Remove(col);
             c.destroyed = true;
         }
 

@@ -14,22 +14,28 @@ namespace UnityEngine
         [SerializeField] internal Vector3 m_LocalScale = Vector3.one;
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal List<Transform> m_Children = new List<Transform>();
+        [NonSerialized] internal int m_Ver;            // raised on every change, for the physics grid
+        static int s_Ver;
 
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
-        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        internal void Moved() { m_Ver = ++s_Ver; }
+        // The newest change of this transform or a parent.
+        internal int ChainVer() { int v = 0; for (var t = this; !ReferenceEquals(t, null); t = t.m_Parent) if (t.m_Ver > v) v = t.m_Ver; return v; }
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; Moved(); } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; Moved(); } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; Moved(); } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); Moved(); } }
 
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); Moved(); }
         }
 
         public Quaternion rotation
         {
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; Moved(); }
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
@@ -75,6 +81,7 @@ namespace UnityEngine
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = p;
             if (p != null) p.m_Children.Add(this);
+            Moved();
             if (worldPositionStays)
             {
                 position = pos;
@@ -110,21 +117,17 @@ namespace UnityEngine
             foreach (var k in m_Children) k.m_Parent = this;
             m_GameObject = go;
             go.m_Components[0] = this;
+            Moved();
             old.destroyed = true;
             return this;
         }
     }
 
-    // A UI rectangle; anchoredPosition is the local x/y and the rect is centred on the pivot.
+    // A UI rectangle, centred on its pivot.
     public sealed class RectTransform : Transform
     {
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
 
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
-            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
-        }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Rect rect { get { return new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y); } }
     }
