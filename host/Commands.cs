@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -60,15 +59,10 @@ public static class Commands
             case "click":
                 var go = Find(arg, out why);
                 if (go == null) return why;
-                var btn = go.GetComponent<Button>();
-                if (btn != null)
-                {
-                    if (!btn.enabled) return arg + ": button is disabled";
-                    btn.onClick.Invoke();
-                }
-                else if (go.GetComponent<Selectable>() != null)
-                    EventSystem.current.SetSelectedGameObject(go);
-                else return arg + ": no Button or Selectable there";
+                var sel = go.GetComponent<Selectable>();
+                if (sel == null) return arg + ": no Button or Selectable there";
+                if (!sel.enabled || !sel.interactable) return arg + ": disabled";
+                if (sel is Button b) b.onClick.Invoke(); else sel.Select();
                 Step();
                 return "";
             case "type":
@@ -114,7 +108,7 @@ public static class Commands
             case "screen": return Screen();
             case "find": return FindAll(arg ?? "");
             case "inspect":
-                go = Find(arg, out why);
+                go = Find(arg, out why, true);
                 return go == null ? why : Inspect(go);
             case "quit": return "";
         }
@@ -141,26 +135,27 @@ public static class Commands
         return p;
     }
 
-    // A full path or a unique tail of one, among active objects.
-    public static GameObject Find(string path, out string why)
+    // A full path or a unique tail of one, among active objects (or a unique inactive one, if asked).
+    public static GameObject Find(string path, out string why, bool inactiveToo = false)
     {
         why = null;
         if (string.IsNullOrEmpty(path)) { why = "a path is needed"; return null; }
         var active = new List<GameObject>();
-        int inactive = 0;
+        var inactive = new List<GameObject>();
         foreach (var go in StandInPlayer.AllObjects())
         {
             string p = PathOf(go.transform);
             if (p != path && !p.EndsWith("/" + path)) continue;
-            if (go.activeInHierarchy) active.Add(go); else inactive++;
+            (go.activeInHierarchy ? active : inactive).Add(go);
         }
         if (active.Count == 1) return active[0];
+        if (active.Count == 0 && inactive.Count == 1 && inactiveToo) return inactive[0];
         if (active.Count > 1)
         {
             why = path + ": " + active.Count + " active objects match:";
             foreach (var go in active) why += "\n  " + PathOf(go.transform);
         }
-        else why = path + (inactive > 0 ? ": not active" : ": no such object");
+        else why = path + (inactive.Count > 0 ? ": not active" : ": no such object");
         return null;
     }
 
@@ -209,12 +204,11 @@ public static class Commands
     // The project's scripts with their serialized fields, as the inspector lists them.
     private static string Inspect(GameObject go)
     {
-        var sb = new StringBuilder(PathOf(go.transform));
+        var sb = new StringBuilder(PathOf(go.transform)).Append(go.activeInHierarchy ? "" : " (inactive)");
         foreach (var c in go.GetComponents<Component>())
         {
             var type = c.GetType();
             sb.Append("\n").Append(type.Name);
-            if (type.Assembly == typeof(GameObject).Assembly) continue;
             for (var tp = type; tp != null && tp.Assembly != typeof(GameObject).Assembly; tp = tp.BaseType)
                 foreach (var f in tp.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))

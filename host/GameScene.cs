@@ -96,7 +96,7 @@ public static class GameScene
         var t = st.transform;
         Collider<BoxCollider>(go, tag, CarLayer).size = new Vector3(1.2f, 1, 2);
         var motor = go.AddComponent<CharacterMotor>();
-        motor.RotationSpeed = 5;
+        motor.RotationSpeed = 10;
         motor.CenterPoint = Child(t, "CenterPoint").transform;
         motor.CenterPoint.localPosition = new Vector3(0, 0, -1);
         // Own trail prefabs: a player's trail is tagged Player, an opponent's Enemy.

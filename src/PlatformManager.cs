@@ -348,9 +348,9 @@ public class PlatformManager : MonoBehaviour
                         ChangePlateNum(maxLevel + 1);
                         GlobaldataManager.Instance.level = maxLevel;
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.gMgr.SetLevelInfo(maxLevel + 1);
-                        ShowShopItem(maxLevel);
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.gMgr.SetShopItems();
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.tpMgr.ShowNewcar(maxLevel);
+                        ShowShopItem(maxLevel);
 					}
 
                     carList.Add(item);
@@ -440,9 +440,9 @@ public class PlatformManager : MonoBehaviour
                         ChangePlateNum(maxLevel + 1);
                         GlobaldataManager.Instance.level = maxLevel;
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.gMgr.SetLevelInfo(maxLevel + 1);
-                        ShowShopItem(maxLevel);
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.gMgr.SetShopItems();
                         MonoSingleton_OnlyGM<MyGameManager>.Instance.tpMgr.ShowNewcar(maxLevel);
+                        ShowShopItem(maxLevel);
 					}
                 
                     carList.Add(item);

@@ -87,7 +87,8 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        // Depth first from this object; objects not active in the hierarchy are skipped unless asked for.
+        // Depth first from this object, which is searched whatever its own state (callers read the
+        // labels of hidden buttons); below it, objects switched off are skipped unless asked for.
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var all = GetComponentsInChildren<T>(includeInactive);
@@ -97,7 +98,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(transform, includeInactive, list);
+            Collect(transform, includeInactive, list, true);
             return list.ToArray();
         }
 
@@ -113,10 +114,10 @@ namespace UnityEngine
             return default(T);
         }
 
-        static void Collect<T>(Transform t, bool inactive, List<T> list)
+        static void Collect<T>(Transform t, bool inactive, List<T> list, bool top = false)
         {
             var go = t.gameObject;
-            if (!inactive && !go.activeInHierarchy) return;
+            if (!inactive && !top && !go.m_Active) return;
             foreach (var c in go.m_Components) if (c is T x && !c.destroyed) list.Add(x);
             foreach (var k in t.m_Children) Collect(k, inactive, list);
         }
