@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] bool m_Own;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
 
         // The first read gives this renderer its own copies of the shared materials, as Unity does.

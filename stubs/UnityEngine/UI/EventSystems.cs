@@ -30,7 +30,6 @@ namespace UnityEngine.EventSystems
         GameObject m_CurrentSelected;
         bool m_Selecting;
 
-        public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
