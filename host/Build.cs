@@ -55,6 +55,19 @@ public static class Build
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 
+    // Switched off in the scene as built.
+    public static GameObject Off(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
+    }
+
+    public static T Off<T>(T c) where T : Component
+    {
+        c.gameObject.SetActive(false);
+        return c;
+    }
+
     // The scene's inactive holder of prefabs, made once per build.
     public static Transform Prefabs()
     {

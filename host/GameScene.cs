@@ -254,10 +254,4 @@ public static class GameScene
         StandInPlayer.AddClipEvent(e.gameObject.AddComponent<Animator>(), "", 1f, "ShowEnd");
         return e.transform;
     }
-
-    static GameObject Off(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
-    }
 }

@@ -147,7 +147,9 @@ public static class MainScene
         g.siList = new List<ShopItem>();
         for (int i = 0; i < 40; i++) g.siList.Add(Shop(pm.shopItemRoot, "ShopItem" + i, i));
         g.specialCar_1 = Off(Shop(f, "specialCar_1", 40));
+        g.specialCar_1.carIndex = 2;
         g.specialCar_2 = Off(Shop(f, "specialCar_2", 41));
+        g.specialCar_2.carIndex = 5;
         var profit = Child(g.transform, "ProfitTxt").transform;
         for (int i = 0; i < 18; i++) Clear(Text(profit, "profit" + i));
         return g;
@@ -183,11 +185,12 @@ public static class MainScene
         l.scroll = Child<ScrollTemplate>(t, "scroll");
         var content = Child(l.scroll.transform, "content").transform;
         l.levelIconList = new List<Transform>();
-        for (int i = 0; i < 3; i++)
+        // The three maps, then the "coming soon" icon (level -1) that ends the row.
+        for (int i = 0; i < 4; i++)
         {
-            var map = Child<Leveltem>(content, "Map" + i);
+            var map = Child<Leveltem>(content, i < 3 ? "Map" + i : "MapSoon");
             map.gameObject.AddComponent<Image>();
-            map.level = i;
+            map.level = i < 3 ? i : -1;
             map.lockImg = Image(map.transform, "lockImg").gameObject;
             map.transform.localPosition = new Vector3(535 * i, 0, 0);
             l.levelIconList.Add(map.transform);
@@ -252,18 +255,6 @@ public static class MainScene
     static Sprite Art(string name)
     {
         return Resources.Load<Sprite>("UI/" + name);
-    }
-
-    static T Off<T>(T c) where T : Component
-    {
-        c.gameObject.SetActive(false);
-        return c;
-    }
-
-    static GameObject Off(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
     }
 
     // A text that starts faded out.

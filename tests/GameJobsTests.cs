@@ -69,17 +69,6 @@ public class GameJobsTests
         return done();
     }
 
-    // Everything Debug prints while the action runs (outside the commands).
-    static string Log(Action action)
-    {
-        var sb = new StringBuilder();
-        var old = StandInPlayer.Log;
-        StandInPlayer.Log = s => sb.AppendLine(s);
-        try { action(); }
-        finally { StandInPlayer.Log = old; }
-        return sb.ToString();
-    }
-
     // The result panel after the 90 s: its coins and stars (from the ad button's "获取{3 x stars}颗星").
     void Result(out long coins, out int stars, out string panel)
     {
@@ -223,10 +212,9 @@ public class GameJobsTests
     [Fact]
     public void Job18_AnalyticsInitInfoAndEndOfMatchOnCollect()
     {
-        PlayerPrefs.DeleteAll();
         TestHost.Fresh("Main");
         PlayerPrefs.SetString("CoinNum", "1234");
-        Assert.Contains("[analytics] SendInitInfo 0 1234 0", Log(JuLiangUN.StandInNativeStart));
+        Assert.Contains("[analytics] SendInitInfo 0 1234 0", TestHost.Log(JuLiangUN.StandInNativeStart));
         Match(17);
         Result(out long coins, out int stars, out string panel);
         string rank = GameObject.Find(panel + "RankTxt").GetComponent<UnityEngine.UI.Text>().text.Substring(3);
@@ -251,9 +239,9 @@ public class GameJobsTests
         Run("press\nrelease\nsteer 0 1");
         Chase("Buff", () => false, 20);
         Assert.DoesNotContain("[haptic]", seen.ToString());
-        Assert.Equal("", Log(VibrationController.instance.Impact));
+        Assert.Equal("", TestHost.Log(VibrationController.instance.Impact));
         VibrationController.instance.vibrate = true;
-        Assert.Contains("[haptic] LightImpact", Log(VibrationController.instance.Impact));
+        Assert.Contains("[haptic] LightImpact", TestHost.Log(VibrationController.instance.Impact));
     }
 
     [Fact]
@@ -268,5 +256,6 @@ public class GameJobsTests
         Assert.NotEqual(Color.red, d.myTexture.GetPixel(102, 44));
         d.SetColor(new Vector3(0.25f, 0, 0.25f), Color.blue);
         Assert.Equal(Color.blue, d.myTexture.GetPixel(255, 255));
+        Assert.NotEqual(Color.blue, d.myTexture.GetPixel(0, 0));
     }
 }

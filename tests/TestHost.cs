@@ -30,18 +30,24 @@ public static class TestHost
     // Runs command lines; returns their output with the Debug lines printed meanwhile.
     public static string Run(string commands)
     {
-        var sb = new StringBuilder();
-        var log = StandInPlayer.Log;
-        StandInPlayer.Log = m => sb.AppendLine(m);
-        try
+        return Log(() =>
         {
             foreach (var line in commands.Split('\n'))
             {
                 string o = Commands.Execute(line);
-                if (o.Length > 0) sb.AppendLine(o);
+                if (o.Length > 0) StandInPlayer.Log(o);
             }
-        }
-        finally { StandInPlayer.Log = log; }
+        });
+    }
+
+    // Everything Debug prints while the action runs.
+    public static string Log(System.Action action)
+    {
+        var sb = new StringBuilder();
+        var old = StandInPlayer.Log;
+        StandInPlayer.Log = m => sb.AppendLine(m);
+        try { action(); }
+        finally { StandInPlayer.Log = old; }
         return sb.ToString();
     }
 }

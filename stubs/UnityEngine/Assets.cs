@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -27,28 +26,26 @@ namespace UnityEngine
         public override int width { get { return m_Width; } }
         public override int height { get { return m_Height; } }
 
-        // Outside the texture nothing is written and black is read.
+        // Coordinates outside the texture repeat, as with the default wrap mode.
         public void SetPixel(int x, int y, Color color)
         {
-            if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
+            m_Pixels[Wrap(y, m_Height) * m_Width + Wrap(x, m_Width)] = color;
         }
         public Color GetPixel(int x, int y)
         {
-            return x >= 0 && y >= 0 && x < m_Width && y < m_Height ? m_Pixels[y * m_Width + x] : Color.black;
+            return m_Pixels[Wrap(y, m_Height) * m_Width + Wrap(x, m_Width)];
         }
+        static int Wrap(int v, int n) { return (v % n + n) % n; }
         public void Apply() { }
     }
 
     public sealed class Sprite : Object
     {
         Sprite() { }
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
@@ -60,11 +57,9 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            color = source.color;
             foreach (var p in source.m_Textures) m_Textures[p.Key] = p.Value;
         }
 
-        public Color color = Color.white;
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
     }
@@ -72,10 +67,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public byte[] bytes { get { return m_Bytes; } }
-        public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
     }
 
     public sealed class AudioClip : Object

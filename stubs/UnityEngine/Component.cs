@@ -123,7 +123,6 @@ namespace UnityEngine
             StandInPlayer.s_Invokes.Add(new StandInPlayer.Invoke { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
         }
 
-        public void CancelInvoke() { StandInPlayer.s_Invokes.RemoveAll(i => i.owner == this); }
         public void CancelInvoke(string methodName) { StandInPlayer.s_Invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
     }
 

@@ -25,7 +25,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object { return Clone(original, null, false, null, default(Quaternion)); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Clone(original, parent, false, null, default(Quaternion)); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Clone(original, parent, worldPositionStays, null, default(Quaternion)); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Clone(original, null, false, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Clone(original, parent, false, position, rotation); }

@@ -140,9 +140,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
@@ -173,7 +170,7 @@ namespace UnityEngine
                 if (c.Ray(origin, d, out t) && t <= maxDistance && t < best)
                 {
                     best = t;
-                    hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
+                    hitInfo = new RaycastHit { collider = c };
                 }
             return hitInfo.collider != null;
         }

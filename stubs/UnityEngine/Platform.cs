@@ -53,7 +53,7 @@ namespace UnityEngine
         public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
     }
 
-    // Kept in persistentDataPath/prefs.json, written on each change; a value has one type (i, f or s).
+    // Kept in persistentDataPath/prefs.json, written on each change; a value has one type (i or s).
     public static class PlayerPrefs
     {
         static Dictionary<string, string[]> s_Data;
@@ -75,13 +75,10 @@ namespace UnityEngine
         static void Set(string key, string type, string value) { Data[key] = new[] { type, value }; Save(); }
 
         public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, "i"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, "f"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, "s") ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, "i", value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s", value ?? ""); }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
 
         public static void Save()

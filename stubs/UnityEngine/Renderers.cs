@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] bool m_Own;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
 
         // The first read gives this renderer its own copies of the shared materials, as Unity does.
         public Material[] materials
@@ -34,8 +33,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
-        public Color color = Color.white;
         public Vector2 size = Vector2.one;
     }
 
@@ -97,7 +94,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         [NonSerialized] bool m_Playing;
         [NonSerialized] float m_Start, m_ShotEnd = -1f;
 

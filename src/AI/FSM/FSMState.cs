@@ -18,16 +18,10 @@ namespace AI.FSM
         }
 
         /// <summary>
-        /// Makes the trigger of that ID (class "&lt;ID&gt;Trigger") and maps it to the state; a
-        /// repeated ID only changes the target state.
+        /// Makes the trigger of that ID (class "&lt;ID&gt;Trigger") and maps it to the state.
         /// </summary>
         public void AddTrigger(FSMTriggerID triggerId, FSMStateID toState)
         {
-            if (_map.ContainsKey(triggerId))
-            {
-                _map[triggerId] = toState;
-                return;
-            }
             _map.Add(triggerId, toState);
             Type type = Type.GetType("AI.FSM." + triggerId + "Trigger");
             triggers.Add((FSMTrigger)Activator.CreateInstance(type));

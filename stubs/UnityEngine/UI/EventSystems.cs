@@ -14,13 +14,9 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive() { return enabled && gameObject.activeInHierarchy; }
-    }
+    public abstract class UIBehaviour : MonoBehaviour { }
 
     // One per scene; the last enabled one is current.
     public class EventSystem : UIBehaviour

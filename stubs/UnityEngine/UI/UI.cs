@@ -49,8 +49,6 @@ namespace UnityEngine.UI
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
-        public virtual bool IsInteractable() { return m_Interactable; }
-
         // Makes this the current selection (nothing without an EventSystem, as in Unity).
         public virtual void Select()
         {
@@ -61,18 +59,11 @@ namespace UnityEngine.UI
         public virtual void OnDeselect(BaseEventData eventData) { }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         UnityEvent m_OnClick; // listeners are added at run time, so a clone starts with none
 
         public UnityEvent onClick { get { return m_OnClick ?? (m_OnClick = new UnityEvent()); } }
-
-        // A tap: runs onClick only while the button is active, enabled and interactable.
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onClick.Invoke();
-        }
     }
 
     public class InputField : Selectable
