@@ -9,12 +9,6 @@ public static class Build
 {
     private static Transform _prefabs;
 
-    // Wraps a scene builder so that each build gets its own prefab holder.
-    public static System.Action Scene(System.Action build)
-    {
-        return () => { _prefabs = null; build(); };
-    }
-
     public static GameObject Child(Transform parent, string name)
     {
         var go = new GameObject(name);

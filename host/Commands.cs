@@ -22,9 +22,9 @@ public static class Commands
     {
         _steer = null;
         _input = null;
-        StandInPlayer.RegisterScene("Main", Build.Scene(MainScene.Build));
-        StandInPlayer.RegisterScene("Game", Build.Scene(GameScene.Build));
-        StandInPlayer.RegisterScene("GameFirst", Build.Scene(FirstGameScene.Build));
+        StandInPlayer.RegisterScene("Main", MainScene.Build);
+        StandInPlayer.RegisterScene("Game", GameScene.Build);
+        StandInPlayer.RegisterScene("GameFirst", FirstGameScene.Build);
     }
 
     public static void Start()

@@ -12,7 +12,7 @@ public static class MainScene
 {
     // Car models of the garage levels 0..39 (level i: model [i % 10], skin i / 10); 40 and 41 are
     // the special cars 2 and 5. Level 0 is the default car 1, skin 0.
-    static readonly int[] CarModels = { 1, 0, 3, 4, 6, 7, 8, 9, 10, 11 };
+    public static readonly int[] CarModels = { 1, 0, 3, 4, 6, 7, 8, 9, 10, 11 };
 
     public static void Build()
     {

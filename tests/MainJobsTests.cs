@@ -42,10 +42,10 @@ public class MainJobsTests
         return StandInPlayer.AllObjects().FindAll(go => go.activeInHierarchy && go.name == name && go.transform.parent.name == "carRoot").Count;
     }
 
-    // Garage seats 0.. filled with cars of these levels (garage level i is car model [i % 10], skin i / 10).
+    // Garage seats 0.. filled with cars of these levels (as the scene's car prefabs hold them).
     static void SeatCars(params int[] levels)
     {
-        int[] models = { 1, 0, 3, 4, 6, 7, 8, 9, 10, 11 };
+        int[] models = MainScene.CarModels;
         for (int i = 0; i < levels.Length; i++)
             PlayerPrefs.SetString("userCarPos_" + i, "1," + models[levels[i] % 10] + "," + levels[i] / 10);
     }
@@ -265,6 +265,16 @@ public class MainJobsTests
         Assert.Equal(1, PlayerPrefs.GetInt("carLevelIndex"));
         Run("click exitBtn\nclick Garage/closeBtn");
         Assert.True(Shown("playerRoot/Car1(Clone)"));
+    }
+
+    [Fact]
+    public void ChoosingASpecialCarDrivesThatCar()
+    {
+        Saved(() => PlayerPrefs.SetInt("isGetSpecialCar_1", 1));
+        Run("click garageBtn\nclick specialCar_1/selectBtn_1\nclick UseBtn\nclick exitBtn\nclick Garage/closeBtn");
+        Assert.Equal(2, PlayerPrefs.GetInt("curCarIndex"));
+        Assert.Equal(40, PlayerPrefs.GetInt("carLevelIndex"));
+        Assert.True(Shown("playerRoot/Car40(Clone)"));
     }
 
     [Fact]
