@@ -21,6 +21,7 @@ public class CharacterBuff : MonoBehaviour {
     private SphereCollider _EatCollider;
 
     private bool InSpeedup;
+    private float GodSpeed;
 
 
     void Awake () {
@@ -37,9 +38,8 @@ public class CharacterBuff : MonoBehaviour {
         StopAllCoroutines ();
         if (InSpeedup) {
             InSpeedup = false;
-            // Takes off a boost of 0.4, the same size the input and motor boosts use, whatever
-            // speed EnterGod was given.
-            _CharacterMotor.SpeedUp (-0.4f);
+            // Takes off the same speed EnterGod gave.
+            _CharacterMotor.SpeedUp (-GodSpeed);
         }
         GoodeBuff.SetActive (false);
         if (MyGodCutDownIcon != null) {
@@ -171,6 +171,7 @@ public class CharacterBuff : MonoBehaviour {
         IsInGod = true;
         if (!InSpeedup) {
             InSpeedup = true;
+            GodSpeed = Speed;
             _CharacterMotor.SpeedUp (Speed);
         }
         GoodeBuff.SetActive (true);

@@ -189,6 +189,8 @@ public class EnemyManager : MonoSingleton_OnlyGM<EnemyManager>
     public void StopManager()
     {
         CancelInvoke("CreateEnemy");
+        // Pending delayed collections are dropped: CleanEnemy pools those cars itself.
+        StopAllCoroutines();
         CleanEnemy();
     }
 

@@ -146,9 +146,8 @@ public class FirstGameGuid : MonoSingleton_OnlyGM<FirstGameGuid>
     public void ShowToPoint(Vector3 position)
     {
         Vector3 TartPosition = MainCamera.WorldToScreenPoint(position);
-        // Both scale factors multiply all three components, including depth.
-        TartPosition *= MonoSingleton_OnlyGM<Global>.instance.ScreenScalex;
-        TartPosition *= MonoSingleton_OnlyGM<Global>.instance.ScreenScaley;
+        TartPosition.x *= MonoSingleton_OnlyGM<Global>.instance.ScreenScalex;
+        TartPosition.y *= MonoSingleton_OnlyGM<Global>.instance.ScreenScaley;
         MonoSingleton_OnlyGM<FirstGameUI>.instance.GetTartGuidPoint().transform.localPosition = TartPosition;
     }
 

@@ -91,16 +91,16 @@ public class GarageManager : UIModule
     private void Start()
     {
 
-        // Resumes a speed-up still running from an earlier session before the rest of the screen
-        // is set up.
-        OnSpeedUpBtnClick();
-
         // level is zero-based, so one is added for display.
         SetLevelInfo(GlobaldataManager.Instance.level + 1);
 
         _speedText.text = "可加速";
 
         speedUpBtn.DOScale(new Vector3(1.1f, 1.1f, 0), 0.5f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
+
+        // Resumes a speed-up still running from an earlier session after the idle label and the
+        // pulse are set up, so its countdown text and pause stand.
+        OnSpeedUpBtnClick();
         SetCoinText();
 
         // Each shop item takes its level from its list position, and its car and skin from the

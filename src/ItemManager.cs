@@ -127,7 +127,7 @@ public class ItemManager : MonoSingleton_OnlyGM<ItemManager>
 
     private Vector3 GetCreatPoint(SceneResource resobj, float y = 0)
     {
-        Vector3 tempPoint = new Vector3(0, 0, 0);
+        Vector3 tempPoint = new Vector3(0, y, 0);
         // The arena is 140 by 100, matching EnemyManager's bounds; points are kept
         // ItemMarginBorder in from each edge.
         tempPoint.x = Random.Range(ItemMarginBorder, 140 - ItemMarginBorder);
@@ -178,11 +178,15 @@ public class ItemManager : MonoSingleton_OnlyGM<ItemManager>
     public void CollectPart(GameObject item,bool create = false)
     {
         item.GetComponent<SceneResource>().CleanTarget();
-        _ObjPool.CollectObject(item);
-        if (create)
+        if (!create)
         {
-            // The same pooled object is moved and activated 0.5 s later at y = 0.5. If the pool
-            // has given it out again in between, that user's object gets moved too.
+            _ObjPool.CollectObject(item);
+        }
+        else
+        {
+            // Hidden but kept out of the pool, so nobody else is handed it before it comes back
+            // 0.5 s later at y = 0.5.
+            item.SetActive(false);
             StartCoroutine(Resetobject(item, 0.5f));
         }
     }

@@ -300,8 +300,8 @@ public class PlatformManager : MonoBehaviour
         {
             if (carList[i].level == carList[i + 1].level)
             {
-                // Level 39 is treated as the cap, so a top-level pair is never merged. This also
-                // stops the full-garage fallback from running.
+                // Level 39 is treated as the cap, so a top-level pair is never merged; the
+                // full-garage fallback below skips a garage whose lowest car is at the cap.
                 if (carList[i].level >= 39)
                 {
                     hasSame = false;
@@ -392,7 +392,7 @@ public class PlatformManager : MonoBehaviour
         if (!hasSame)
         {
             //如果超过18位置  则迎面对向最左边的第一个
-            if (carList.Count >= 18)
+            if (carList.Count >= 18 && carList[0].level < 39)
             {
                 Car tmp_1 = carList[0];
                 // The duplicate comes from the same level's pool, so both cars are returned to

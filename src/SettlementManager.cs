@@ -41,8 +41,9 @@ public class SettlementManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Space shows a win with 1 star and Q a loss with 5 stars, both with zero length, rank and
-        // kills.
+        // In the editor only, Space shows a win with 1 star and Q a loss with 5 stars, both with
+        // zero length, rank and kills.
+#if UNITY_EDITOR
         if (Input.GetKeyUp(KeyCode.Space))
         {
             ShowWin(0, 0, 0, 1);
@@ -52,6 +53,7 @@ public class SettlementManager : MonoBehaviour
         {
             ShowLose(0, 0, 0, 5);
         }
+#endif
     }
 
     /// <summary>

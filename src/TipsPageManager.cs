@@ -85,8 +85,9 @@ public class TipsPageManager : MonoBehaviour {
         // Only merges that produce level 8 or above (level index 7 and up) show the pop-up; lower
         // levels return without changing anything.
         if (level + 1 >= 8) {
-            // The tween loops forever (-1) and is not killed here, so the pulsing keeps running
-            // while the pop-up is hidden.
+            // The tween loops forever (-1) and keeps running while the pop-up is hidden; the one
+            // from an earlier pop-up is killed first, so they do not pile up.
+            getDoubleBtn.transform.DOKill ();
             getDoubleBtn.transform.DOScale (Vector3.one * 1.1f, 0.3f).SetLoops (-1, LoopType.Yoyo).SetEase (Ease.Linear);
             _curLevel = level;
             gameObject.SetActive (true);

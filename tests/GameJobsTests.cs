@@ -111,6 +111,19 @@ public class GameJobsTests
     }
 
     [Fact]
+    public void Job13_DyingWhileInvincibleTakesOffTheSpeedItAdded()
+    {
+        Match(3, 0, 1);
+        var motor = Player.GetComponent<CharacterMotor>();
+        float speed = motor.moveSpeed;
+        Assert.True(Chase("Buff", () => Player.GetComponent<CharacterBuff>().GoodeBuff.activeSelf, 60));
+        Assert.True(motor.moveSpeed > speed);
+        Steer(new Vector3(0, 0, -1));
+        Assert.True(Until(() => Player.IsDie, 5));
+        Assert.Equal(speed, motor.moveSpeed);
+    }
+
+    [Fact]
     public void Job14_OpponentsSpawnAwayNamedColouredDieAndArePooled()
     {
         Match(5);
@@ -165,6 +178,17 @@ public class GameJobsTests
         Assert.True(Until(() => Active("Settlement").Count > 0, 5));
         Assert.Empty(Active("ReBirth"));
         Assert.Contains("Button01", Screen());
+    }
+
+    [Fact]
+    public void Job15_GivingUpWhileAnOpponentDiesCollectsItOnce()
+    {
+        Match(7, mode: GAMEMODE.ThreeMinutes);
+        var enemies = EnemyManager.instance;
+        Assert.True(Until(() => Active("ReBirth").Count > 0 && enemies.AllEnemy.Exists(e => e.IsDie), 15));
+        Run("wait 1.5\nclick GiveUpBtn\nwait 4");
+        Assert.True(Active("Settlement").Count > 0);
+        Assert.Equal(0, enemies.EnemyTotalNum);
     }
 
     [Fact]

@@ -187,6 +187,18 @@ public class MainJobsTests
         Assert.Equal(0, CarsOnPlatform("Car0(Clone)"));
     }
 
+    [Fact]
+    public void AFullGarageOfTopLevelCarsKeepsThemAll()
+    {
+        Saved(() =>
+        {
+            PlayerPrefs.SetInt("Level", 39);
+            SeatCars(Array.ConvertAll(new int[18], l => 39));
+        });
+        Assert.DoesNotContain("ERROR", Run("click garageBtn\nwait 5.5"));
+        Assert.Equal(18, CarsOnPlatform("Car39(Clone)"));
+    }
+
     // The new car pop-up after merging two level-7 cars (display level 8); the garage is then
     // closed so that no income mixes in.
     static void NewCarPopUp()
